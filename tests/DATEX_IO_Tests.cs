@@ -46,7 +46,8 @@ namespace Tests
         public void Byte_to_BASIC_reads_the_groups_at_their_offsets()
         {
             Byte[] Rec = new Byte[278];
-            Rec[0] = 0x04; Rec[1] = 0x03; Rec[2] = 0x02; Rec[3] = 0x01;
+            Rec[0] = 0x04; Rec[1] = 0x03; Rec[2] = 0x02; Rec[3] = 0x81;
+            Rec[7] = 0x80;
             Rec[10] = 72;
             Rec[26] = 0x01; Rec[27] = 0x80;
             Rec[84] = 80;
@@ -57,7 +58,8 @@ namespace Tests
 
             DATEX_IO.dri_phdb_basic Var = new DATEX_IO().Byte_to_BASIC(Rec);
 
-            Assert.Equal(0x01020304u, Var.time);
+            Assert.Equal(0x81020304u, Var.time);
+            Assert.Equal(0x80000000u, Var.basic.ecg.hdr.status);
             Assert.Equal(72, Var.basic.ecg.hr);
             Assert.Equal(-32767, Var.basic.p1234_1.sys);
             Assert.Equal(80, Var.basic.nibp.dia);
@@ -76,6 +78,7 @@ namespace Tests
             Rec[98] = 0xFF; Rec[99] = 0xFF;
             Rec[106] = 45;
             Rec[122] = 60;
+            Rec[205] = 0xC0;
             Rec[209] = 3;
             Rec[216] = 9;
             Rec[274] = 2;
@@ -87,6 +90,7 @@ namespace Tests
             Assert.Equal(-1, Var.ext2.eeg.eeg4.bsr);
             Assert.Equal(45, Var.ext2.eeg_bis.bis);
             Assert.Equal(60, Var.ext2.ent.eeg_ent);
+            Assert.Equal(0xC0000000u, Var.ext2.eeg2.hdr.status);
             Assert.Equal(3, Var.ext2.eeg2.montage_label_ch_1_m);
             Assert.Equal(9, Var.ext2.eeg2.montage_label_ch_4_p);
             Assert.Equal(2, Var.marker);

@@ -805,11 +805,11 @@ namespace DATEX_SAD
             dri_phdb_basic Var = new dri_phdb_basic();
             UInt16 VAR_01;
 
-            Var.time = System.Convert.ToUInt32(Subrecord[0] + Subrecord[1] * 256 + Subrecord[2] * 65536 + Subrecord[3] * 16777216);                 
+            Var.time = System.Convert.ToUInt32(Subrecord[0] + Subrecord[1] * 256 + Subrecord[2] * 65536 + Subrecord[3] * 16777216L);                 
             // Each group starts with a 6-byte header: a 4-byte status and a 2-byte label. A group
             // therefore spans 6 + 2 × its number of Int16 values. ecg has five values and covers 4
             // to 19.
-            Var.basic.ecg.hdr.status = System.Convert.ToUInt32(Subrecord[4] + Subrecord[5] * 256 + Subrecord[6] * 65536 + Subrecord[7] * 16777216);  
+            Var.basic.ecg.hdr.status = System.Convert.ToUInt32(Subrecord[4] + Subrecord[5] * 256 + Subrecord[6] * 65536 + Subrecord[7] * 16777216L);  
             Var.basic.ecg.hdr.label = System.Convert.ToUInt16(Subrecord[8] + Subrecord[9] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[10] + Subrecord[11] * 256);
@@ -829,7 +829,7 @@ namespace DATEX_SAD
 
 
             // The four pressure groups are 14 bytes each, at 20, 34, 48 and 62.
-            Var.basic.p1234_1.hdr.status = System.Convert.ToUInt32(Subrecord[20] + Subrecord[21] * 256 + Subrecord[22] * 65536 + Subrecord[23] * 16777216);
+            Var.basic.p1234_1.hdr.status = System.Convert.ToUInt32(Subrecord[20] + Subrecord[21] * 256 + Subrecord[22] * 65536 + Subrecord[23] * 16777216L);
             Var.basic.p1234_1.hdr.label = System.Convert.ToUInt16(Subrecord[24] + Subrecord[25] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[26] + Subrecord[27] * 256);
@@ -844,7 +844,7 @@ namespace DATEX_SAD
             VAR_01 = System.Convert.ToUInt16(Subrecord[32] + Subrecord[33] * 256);
             Var.basic.p1234_1.hr = twoByte_to_Int16(VAR_01);
 
-            Var.basic.p1234_2.hdr.status = System.Convert.ToUInt32(Subrecord[34] + Subrecord[35] * 256 + Subrecord[36] * 65536 + Subrecord[37] * 16777216);
+            Var.basic.p1234_2.hdr.status = System.Convert.ToUInt32(Subrecord[34] + Subrecord[35] * 256 + Subrecord[36] * 65536 + Subrecord[37] * 16777216L);
             Var.basic.p1234_2.hdr.label = System.Convert.ToUInt16(Subrecord[38] + Subrecord[39] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[40] + Subrecord[41] * 256);
@@ -860,7 +860,7 @@ namespace DATEX_SAD
             Var.basic.p1234_2.hr = twoByte_to_Int16(VAR_01);
 
 
-            Var.basic.p1234_3.hdr.status = System.Convert.ToUInt32(Subrecord[48] + Subrecord[49] * 256 + Subrecord[50] * 65536 + Subrecord[51] * 16777216);
+            Var.basic.p1234_3.hdr.status = System.Convert.ToUInt32(Subrecord[48] + Subrecord[49] * 256 + Subrecord[50] * 65536 + Subrecord[51] * 16777216L);
             Var.basic.p1234_3.hdr.label = System.Convert.ToUInt16(Subrecord[52] + Subrecord[53] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[54] + Subrecord[55] * 256);
@@ -876,7 +876,7 @@ namespace DATEX_SAD
             Var.basic.p1234_3.hr = twoByte_to_Int16(VAR_01);
 
 
-            Var.basic.p1234_4.hdr.status = System.Convert.ToUInt32(Subrecord[62] + Subrecord[63] * 256 + Subrecord[64] * 65536 + Subrecord[65] * 16777216);
+            Var.basic.p1234_4.hdr.status = System.Convert.ToUInt32(Subrecord[62] + Subrecord[63] * 256 + Subrecord[64] * 65536 + Subrecord[65] * 16777216L);
             Var.basic.p1234_4.hdr.label = System.Convert.ToUInt16(Subrecord[66] + Subrecord[67] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[68] + Subrecord[69] * 256);
@@ -895,7 +895,7 @@ namespace DATEX_SAD
 
 
             // nibp uses the same 14-byte layout as the pressure groups and covers 76 to 89.
-            Var.basic.nibp.hdr.status = System.Convert.ToUInt32(Subrecord[76] + Subrecord[77] * 256 + Subrecord[78] * 65536 + Subrecord[79] * 16777216);
+            Var.basic.nibp.hdr.status = System.Convert.ToUInt32(Subrecord[76] + Subrecord[77] * 256 + Subrecord[78] * 65536 + Subrecord[79] * 16777216L);
             Var.basic.nibp.hdr.label = System.Convert.ToUInt16(Subrecord[80] + Subrecord[81] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[82] + Subrecord[83] * 256);
@@ -914,25 +914,25 @@ namespace DATEX_SAD
 
 
             // The temperature groups are 8 bytes each, at 90, 98, 106 and 114.
-            Var.basic.t_1.hdr.status = System.Convert.ToUInt32(Subrecord[90] + Subrecord[91] * 256 + Subrecord[92] * 65536 + Subrecord[93] * 16777216);
+            Var.basic.t_1.hdr.status = System.Convert.ToUInt32(Subrecord[90] + Subrecord[91] * 256 + Subrecord[92] * 65536 + Subrecord[93] * 16777216L);
             Var.basic.t_1.hdr.label = System.Convert.ToUInt16(Subrecord[94] + Subrecord[95] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[96] + Subrecord[97] * 256);
             Var.basic.t_1.temp = twoByte_to_Int16(VAR_01);
 
-            Var.basic.t_2.hdr.status = System.Convert.ToUInt32(Subrecord[98] + Subrecord[99] * 256 + Subrecord[100] * 65536 + Subrecord[101] * 16777216);
+            Var.basic.t_2.hdr.status = System.Convert.ToUInt32(Subrecord[98] + Subrecord[99] * 256 + Subrecord[100] * 65536 + Subrecord[101] * 16777216L);
             Var.basic.t_2.hdr.label = System.Convert.ToUInt16(Subrecord[102] + Subrecord[103] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[104] + Subrecord[105] * 256);
             Var.basic.t_2.temp = twoByte_to_Int16(VAR_01);
 
-            Var.basic.t_3.hdr.status = System.Convert.ToUInt32(Subrecord[106] + Subrecord[107] * 256 + Subrecord[108] * 65536 + Subrecord[109] * 16777216);
+            Var.basic.t_3.hdr.status = System.Convert.ToUInt32(Subrecord[106] + Subrecord[107] * 256 + Subrecord[108] * 65536 + Subrecord[109] * 16777216L);
             Var.basic.t_3.hdr.label = System.Convert.ToUInt16(Subrecord[110] + Subrecord[111] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[112] + Subrecord[113] * 256);
             Var.basic.t_3.temp = twoByte_to_Int16(VAR_01);
 
-            Var.basic.t_4.hdr.status = System.Convert.ToUInt32(Subrecord[114] + Subrecord[115] * 256 + Subrecord[116] * 65536 + Subrecord[117] * 16777216);
+            Var.basic.t_4.hdr.status = System.Convert.ToUInt32(Subrecord[114] + Subrecord[115] * 256 + Subrecord[116] * 65536 + Subrecord[117] * 16777216L);
             Var.basic.t_4.hdr.label = System.Convert.ToUInt16(Subrecord[118] + Subrecord[119] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[120] + Subrecord[121] * 256);
@@ -940,7 +940,7 @@ namespace DATEX_SAD
 
 
 
-            Var.basic.SpO2.hdr.status = System.Convert.ToUInt32(Subrecord[122] + Subrecord[123] * 256 + Subrecord[124] * 65536 + Subrecord[125] * 16777216);
+            Var.basic.SpO2.hdr.status = System.Convert.ToUInt32(Subrecord[122] + Subrecord[123] * 256 + Subrecord[124] * 65536 + Subrecord[125] * 16777216L);
             Var.basic.SpO2.hdr.label = System.Convert.ToUInt16(Subrecord[126] + Subrecord[127] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[128] + Subrecord[129] * 256);
@@ -957,7 +957,7 @@ namespace DATEX_SAD
 
 
 
-            Var.basic.CO2.hdr.status = System.Convert.ToUInt32(Subrecord[136] + Subrecord[137] * 256 + Subrecord[138] * 65536 + Subrecord[139] * 16777216);
+            Var.basic.CO2.hdr.status = System.Convert.ToUInt32(Subrecord[136] + Subrecord[137] * 256 + Subrecord[138] * 65536 + Subrecord[139] * 16777216L);
             Var.basic.CO2.hdr.label = System.Convert.ToUInt16(Subrecord[140] + Subrecord[141] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[142] + Subrecord[143] * 256);
@@ -973,7 +973,7 @@ namespace DATEX_SAD
             Var.basic.CO2.amb_press = twoByte_to_Int16(VAR_01);
 
 
-            Var.basic.O2.hdr.status = System.Convert.ToUInt32(Subrecord[150] + Subrecord[151] * 256 + Subrecord[152] * 65536 + Subrecord[153] * 16777216);
+            Var.basic.O2.hdr.status = System.Convert.ToUInt32(Subrecord[150] + Subrecord[151] * 256 + Subrecord[152] * 65536 + Subrecord[153] * 16777216L);
             Var.basic.O2.hdr.label = System.Convert.ToUInt16(Subrecord[154] + Subrecord[155] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[156] + Subrecord[157] * 256);
@@ -984,7 +984,7 @@ namespace DATEX_SAD
 
 
 
-            Var.basic.N2O.hdr.status = System.Convert.ToUInt32(Subrecord[160] + Subrecord[161] * 256 + Subrecord[162] * 65536 + Subrecord[163] * 16777216);
+            Var.basic.N2O.hdr.status = System.Convert.ToUInt32(Subrecord[160] + Subrecord[161] * 256 + Subrecord[162] * 65536 + Subrecord[163] * 16777216L);
             Var.basic.N2O.hdr.label = System.Convert.ToUInt16(Subrecord[164] + Subrecord[165] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[166] + Subrecord[167] * 256);
@@ -995,7 +995,7 @@ namespace DATEX_SAD
 
 
 
-            Var.basic.aa.hdr.status = System.Convert.ToUInt32(Subrecord[170] + Subrecord[171] * 256 + Subrecord[172] * 65536 + Subrecord[173] * 16777216);
+            Var.basic.aa.hdr.status = System.Convert.ToUInt32(Subrecord[170] + Subrecord[171] * 256 + Subrecord[172] * 65536 + Subrecord[173] * 16777216L);
             Var.basic.aa.hdr.label = System.Convert.ToUInt16(Subrecord[174] + Subrecord[175] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[176] + Subrecord[177] * 256);
@@ -1008,7 +1008,7 @@ namespace DATEX_SAD
             Var.basic.aa.mac_sum = twoByte_to_Int16(VAR_01);
 
 
-            Var.basic.flow_vol.hdr.status = System.Convert.ToUInt32(Subrecord[182] + Subrecord[183] * 256 + Subrecord[184] * 65536 + Subrecord[185] * 16777216);
+            Var.basic.flow_vol.hdr.status = System.Convert.ToUInt32(Subrecord[182] + Subrecord[183] * 256 + Subrecord[184] * 65536 + Subrecord[185] * 16777216L);
             Var.basic.flow_vol.hdr.label = System.Convert.ToUInt16(Subrecord[186] + Subrecord[187] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[188] + Subrecord[189] * 256);
@@ -1037,7 +1037,7 @@ namespace DATEX_SAD
 
 
 
-            Var.basic.co_wedge.hdr.status = System.Convert.ToUInt32(Subrecord[204] + Subrecord[205] * 256 + Subrecord[206] * 65536 + Subrecord[207] * 16777216);
+            Var.basic.co_wedge.hdr.status = System.Convert.ToUInt32(Subrecord[204] + Subrecord[205] * 256 + Subrecord[206] * 65536 + Subrecord[207] * 16777216L);
             Var.basic.co_wedge.hdr.label = System.Convert.ToUInt16(Subrecord[208] + Subrecord[209] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[210] + Subrecord[211] * 256);
@@ -1054,7 +1054,7 @@ namespace DATEX_SAD
 
 
 
-            Var.basic.nmt.hdr.status = System.Convert.ToUInt32(Subrecord[218] + Subrecord[219] * 256 + Subrecord[220] * 65536 + Subrecord[221] * 16777216);
+            Var.basic.nmt.hdr.status = System.Convert.ToUInt32(Subrecord[218] + Subrecord[219] * 256 + Subrecord[220] * 65536 + Subrecord[221] * 16777216L);
             Var.basic.nmt.hdr.label = System.Convert.ToUInt16(Subrecord[222] + Subrecord[223] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[224] + Subrecord[225] * 256);
@@ -1080,7 +1080,7 @@ namespace DATEX_SAD
 
 
 
-            Var.basic.svO2.hdr.status = System.Convert.ToUInt32(Subrecord[236] + Subrecord[237] * 256 + Subrecord[238] * 65536 + Subrecord[239] * 16777216);
+            Var.basic.svO2.hdr.status = System.Convert.ToUInt32(Subrecord[236] + Subrecord[237] * 256 + Subrecord[238] * 65536 + Subrecord[239] * 16777216L);
             Var.basic.svO2.hdr.label = System.Convert.ToUInt16(Subrecord[240] + Subrecord[241] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[242] + Subrecord[243] * 256);
@@ -1089,7 +1089,7 @@ namespace DATEX_SAD
 
 
             // p56_1 and p56_2 reuse the 14-byte pressure layout at 244 and 258, ending at 271.
-            Var.basic.p56_1.hdr.status = System.Convert.ToUInt32(Subrecord[244] + Subrecord[245] * 256 + Subrecord[246] * 65536 + Subrecord[247] * 16777216);
+            Var.basic.p56_1.hdr.status = System.Convert.ToUInt32(Subrecord[244] + Subrecord[245] * 256 + Subrecord[246] * 65536 + Subrecord[247] * 16777216L);
             Var.basic.p56_1.hdr.label = System.Convert.ToUInt16(Subrecord[248] + Subrecord[249] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[250] + Subrecord[251] * 256);
@@ -1106,7 +1106,7 @@ namespace DATEX_SAD
 
 
 
-            Var.basic.p56_2.hdr.status = System.Convert.ToUInt32(Subrecord[258] + Subrecord[259] * 256 + Subrecord[260] * 65536 + Subrecord[261] * 16777216);
+            Var.basic.p56_2.hdr.status = System.Convert.ToUInt32(Subrecord[258] + Subrecord[259] * 256 + Subrecord[260] * 65536 + Subrecord[261] * 16777216L);
             Var.basic.p56_2.hdr.label = System.Convert.ToUInt16(Subrecord[262] + Subrecord[263] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[264] + Subrecord[265] * 256);
@@ -1150,8 +1150,8 @@ namespace DATEX_SAD
             dri_phdb_ext2 Var = new dri_phdb_ext2();
             UInt16 VAR_01;
 
-            Var.time = System.Convert.ToUInt32(Subrecord[0] + Subrecord[1] * 256 + Subrecord[2] * 65536 + Subrecord[3] * 16777216);
-            Var.ext2.nmt2.hdr.status = System.Convert.ToUInt32(Subrecord[4] + Subrecord[5] * 256 + Subrecord[6] * 65536 + Subrecord[7] * 16777216);
+            Var.time = System.Convert.ToUInt32(Subrecord[0] + Subrecord[1] * 256 + Subrecord[2] * 65536 + Subrecord[3] * 16777216L);
+            Var.ext2.nmt2.hdr.status = System.Convert.ToUInt32(Subrecord[4] + Subrecord[5] * 256 + Subrecord[6] * 65536 + Subrecord[7] * 16777216L);
             Var.ext2.nmt2.hdr.label = System.Convert.ToUInt16(Subrecord[8] + Subrecord[9] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[10] + Subrecord[11] * 256);
@@ -1187,7 +1187,7 @@ namespace DATEX_SAD
 
             // eeg starts at 28, after the 24-byte nmt2 group. It holds a 6-byte header and femg,
             // then four 16-byte channels at 36, 52, 68 and 84.
-            Var.ext2.eeg.hdr.status = System.Convert.ToUInt32(Subrecord[28] + Subrecord[29] * 256 + Subrecord[30] * 65536 + Subrecord[31] * 16777216);
+            Var.ext2.eeg.hdr.status = System.Convert.ToUInt32(Subrecord[28] + Subrecord[29] * 256 + Subrecord[30] * 65536 + Subrecord[31] * 16777216L);
             Var.ext2.eeg.hdr.label = System.Convert.ToUInt16(Subrecord[32] + Subrecord[33] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[34] + Subrecord[35] * 256);
@@ -1305,7 +1305,7 @@ namespace DATEX_SAD
 
 
             // eeg_bis is 16 bytes at 100 to 115: a header and five words.
-            Var.ext2.eeg_bis.hdr.status = System.Convert.ToUInt32(Subrecord[100] + Subrecord[101] * 256 + Subrecord[102] * 65536 + Subrecord[103] * 16777216);
+            Var.ext2.eeg_bis.hdr.status = System.Convert.ToUInt32(Subrecord[100] + Subrecord[101] * 256 + Subrecord[102] * 65536 + Subrecord[103] * 16777216L);
             Var.ext2.eeg_bis.hdr.label = System.Convert.ToUInt16(Subrecord[104] + Subrecord[105] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[106] + Subrecord[107] * 256);
@@ -1327,7 +1327,7 @@ namespace DATEX_SAD
 
 
 
-            Var.ext2.ent.hdr.status = System.Convert.ToUInt32(Subrecord[116] + Subrecord[117] * 256 + Subrecord[118] * 65536 + Subrecord[119] * 16777216);
+            Var.ext2.ent.hdr.status = System.Convert.ToUInt32(Subrecord[116] + Subrecord[117] * 256 + Subrecord[118] * 65536 + Subrecord[119] * 16777216L);
             Var.ext2.ent.hdr.label = System.Convert.ToUInt16(Subrecord[120] + Subrecord[121] * 256);
 
             VAR_01 = System.Convert.ToUInt16(Subrecord[122] + Subrecord[123] * 256);
@@ -1361,7 +1361,7 @@ namespace DATEX_SAD
 
 
 
-            Var.ext2.eeg2.hdr.status = System.Convert.ToUInt32(Subrecord[202] + Subrecord[203] * 256 + Subrecord[204] * 65536 + Subrecord[205] * 16777216);
+            Var.ext2.eeg2.hdr.status = System.Convert.ToUInt32(Subrecord[202] + Subrecord[203] * 256 + Subrecord[204] * 65536 + Subrecord[205] * 16777216L);
             Var.ext2.eeg2.hdr.label = System.Convert.ToUInt16(Subrecord[206] + Subrecord[207] * 256);
 
 
