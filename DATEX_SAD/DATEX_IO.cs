@@ -450,7 +450,6 @@ namespace DATEX_SAD
         /**Necesary declarations to make a proper Datex handshaking **/
 
 
-        //1-
         public unsafe datex_hdr Curr_D_Header()
         {
 
@@ -492,7 +491,6 @@ namespace DATEX_SAD
 
         }//TERMINA
 
-        //2-
         public dri_phdb_req Curr_D_Subrecord()
         {
 
@@ -519,7 +517,6 @@ namespace DATEX_SAD
         }
 
 
-        //3-
         public unsafe Byte[] Header_to_Byte(datex_hdr Number_1)
         {
  
@@ -608,7 +605,6 @@ namespace DATEX_SAD
 
         }//TERMINA 
 
-        //4-
         public Byte[] Subrecord_to_Byte(dri_phdb_req Number_1)
         {
             // The request goes out as 9 bytes: record type, 2 bytes of tx value, 4 bytes of class
@@ -659,7 +655,6 @@ namespace DATEX_SAD
 
         }//TERMINA 
         
-        //5-
         public Byte[] CheckSum_7E_Cod(Byte[] TRAMA_01, Byte[] TRAMA_02)
         {
 
@@ -778,7 +773,6 @@ namespace DATEX_SAD
 
         }//TERMINA 
 
-        //6-
         public Int16 twoByte_to_Int16(UInt16 VAR_01)
         {
             // Reads a raw 16-bit word as two's complement. Values up to 32767 pass through
@@ -795,7 +789,6 @@ namespace DATEX_SAD
 
             return (Signed_Var);
             }//TERMINA 
-        //7-
         public unsafe dri_phdb_basic Byte_to_BASIC(Byte[] Subrecord)
         {
             // Decodes one basic record from a buffer of at least 278 bytes (indices 0 to 277). A
@@ -1141,7 +1134,6 @@ namespace DATEX_SAD
 
         }//TERMINA 
 
-        //8-
         public unsafe dri_phdb_ext2 Byte_to_EXT2(Byte[] Subrecord)
         {
             // Decodes one ext2 record from the same 278-byte shape as Byte_to_BASIC. Time is at 0,
