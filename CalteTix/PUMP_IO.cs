@@ -349,9 +349,7 @@ namespace CalteTix
                 return true;
             }
             ushort CRC_Producido = CRC_CCITT(MENSAJE_Pump_str);
-            bool return0 = false;
-            if (CRC_Pump == CRC_Producido) return0 = false; else return0 = true;
-            return return0;
+            return CRC_Pump != CRC_Producido;
         }
 
         /// <summary>
@@ -365,7 +363,7 @@ namespace CalteTix
             ushort B0;
             ushort B1 = 0x1021;
             int Temp = 0x8000;
-            for (int I = 0, loopTo = 256 - 1; I <= loopTo; I++)
+            for (int I = 0; I <= 255; I++)
             {
                 B0 = Convert.ToUInt16(I << 8);
                 for (int J = 1; J <= 8; J++)
@@ -375,8 +373,7 @@ namespace CalteTix
                         // The shift is done in int, so the result must be masked to 16 bits.
                         // Without the mask, Convert.ToUInt16 would throw OverflowException
                         // whenever the top bit is shifted out.
-                        ushort UN = (ushort)(B0 << 1 & 0xFFFF);
-                        B0 = Convert.ToUInt16(UN ^ B1);
+                        B0 = Convert.ToUInt16((B0 << 1 & 0xFFFF) ^ B1);
                     }
                     else
                     {
@@ -400,16 +397,14 @@ namespace CalteTix
             ushort CRC_INIT = 0xFFFF;
             ushort XOR = 0;
             ushort CRC_calculate = CRC_INIT;
-            int LENGTH = MENSAJE.Length;
-            for (int i = 0, loopTo = LENGTH - 1; i <= loopTo; i++)
+            for (int i = 0; i <= MENSAJE.Length - 1; i++)
             {
                 // The index is the character's byte xored with the high byte of the running CRC,
                 // so it is always in the range 0..255.
                 int i1 = Convert.ToByte(MENSAJE[i]) ^ CRC_calculate >> 8;
                 // The mask keeps only the low byte moved into the high position and drops the bits
                 // shifted above 16.
-                ushort UN = (ushort)(CRC_calculate << 8 & 0xFFFF);
-                CRC_calculate = Convert.ToUInt16(CRCTABLE[i1] ^ UN);
+                CRC_calculate = Convert.ToUInt16(CRCTABLE[i1] ^ (CRC_calculate << 8 & 0xFFFF));
             }
 
             CRC_calculate = (ushort)(CRC_calculate ^ XOR);

@@ -439,13 +439,13 @@ namespace DATEX_SAD
         /// <summary>
         /// Zero, so OR-ing it into a bitfield leaves the bitfield unchanged.
         /// </summary>
-        public UInt32 DRI_PHDBCL_REQ_BASIC_MASK = (uint)0x00000000;  
+        public UInt32 DRI_PHDBCL_REQ_BASIC_MASK = 0x00000000;  
 
 
-        public UInt32 DRI_PHDBCL_DENY_BASIC_MASK = (uint)0x00000001;  
-        public UInt32 DRI_PHDBCL_REQ_EXT1_MASK = (uint)0x00000002; 
-        public UInt32 DRI_PHDBCL_REQ_EXT2_MASK = (uint)0x00000004;  
-        public UInt32 DRI_PHDBCL_REQ_EXT3_MASK = (uint)0x00000008; 
+        public UInt32 DRI_PHDBCL_DENY_BASIC_MASK = 0x00000001;  
+        public UInt32 DRI_PHDBCL_REQ_EXT1_MASK = 0x00000002; 
+        public UInt32 DRI_PHDBCL_REQ_EXT2_MASK = 0x00000004;  
+        public UInt32 DRI_PHDBCL_REQ_EXT3_MASK = 0x00000008; 
 
         /**Necesary declarations to make a proper Datex handshaking **/
 
@@ -507,8 +507,8 @@ namespace DATEX_SAD
             dri_phdb_req_struct.phdb_class_bf = 0x00000000;
             // The basic mask is 0, so this OR leaves the field unchanged. The only basic-class bit
             // is DRI_PHDBCL_DENY_BASIC_MASK. After the EXT2 bit below, the field holds 4.
-            dri_phdb_req_struct.phdb_class_bf =  (UInt32)dri_phdb_req_struct.phdb_class_bf | DRI_PHDBCL_REQ_BASIC_MASK;
-            dri_phdb_req_struct.phdb_class_bf =  (UInt32)dri_phdb_req_struct.phdb_class_bf | DRI_PHDBCL_REQ_EXT2_MASK; 
+            dri_phdb_req_struct.phdb_class_bf =  dri_phdb_req_struct.phdb_class_bf | DRI_PHDBCL_REQ_BASIC_MASK;
+            dri_phdb_req_struct.phdb_class_bf =  dri_phdb_req_struct.phdb_class_bf | DRI_PHDBCL_REQ_EXT2_MASK; 
             dri_phdb_req_struct.reserved = 0;
 
 
