@@ -495,12 +495,12 @@ namespace DATEX_SAD
         {
 
 
-            // Requests display-type records (0x01, the same value as DRI_PH_DISPL) with the class
+            // Requests display-type records (DRI_PH_DISPL, 0x01) with the class
             // bitfield built from the masks above.
             dri_phdb_req dri_phdb_req_struct;
 
 
-            dri_phdb_req_struct.phdb_rcrd_type = 0x01;
+            dri_phdb_req_struct.phdb_rcrd_type = DRI_PH_DISPL;
             // Subrecord_to_Byte does not read tx_val and always writes 0xFF 0xFF in its place.
             // That pair is -1 in 16-bit two's complement, so the struct and the wire agree.
             dri_phdb_req_struct.tx_val = -1;
@@ -712,7 +712,7 @@ namespace DATEX_SAD
 
             for (int t = 0; t <= FinalCod.Length - 1; t++)
             {
-                if (FinalCod[t] == 126 | FinalCod[t] == 125)
+                if (FinalCod[t] == Start_End_Flg | FinalCod[t] == 125)
                 {
                     count++;
                 }
@@ -731,12 +731,12 @@ namespace DATEX_SAD
                 // a holds the number of extra bytes inserted so far, so source byte t lands at t +
                 // a. 0x7E becomes 0x7D 0x5E and 0x7D becomes 0x7D 0x5D. The second byte is the
                 // original with bit 0x20 flipped: 126 ^ 32 = 94 and 125 ^ 32 = 93.
-                if (FinalCod[t] == 126 | FinalCod[t] == 125)
+                if (FinalCod[t] == Start_End_Flg | FinalCod[t] == 125)
                 {
                     Cod_Ext[t + a] = 125;
                     a++;
 
-                    if (FinalCod[t] == 126)
+                    if (FinalCod[t] == Start_End_Flg)
                     { Cod_Ext[t + a] = 94; }
                     else
                     { Cod_Ext[t + a] = 93; }
