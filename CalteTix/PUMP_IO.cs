@@ -15,13 +15,13 @@ namespace CalteTix
             PUMP_INF Pump_Message = new PUMP_INF();
             int Item = 5;
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -36,13 +36,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -55,13 +55,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -74,13 +74,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -93,13 +93,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -112,13 +112,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -131,13 +131,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -150,13 +150,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -169,13 +169,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -188,13 +188,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -207,13 +207,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -226,13 +226,13 @@ namespace CalteTix
             }
 
             {
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "^") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -247,13 +247,13 @@ namespace CalteTix
             {
                 // The last field ends at '|', which comes before the checksum, or at the end of
                 // the string. Unlike the caret blocks, Item is not moved past the '|'.
-                bool flag1 = true;
+                bool Reading = true;
                 string MESSAGE = "";
-                while (flag1 && Item < DATA_Pump_str.Length)
+                while (Reading && Item < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Item].ToString(), "|") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -302,12 +302,12 @@ namespace CalteTix
             // characters from index 1 up to the '|' are checksummed.
             int Cnt = 1;
             {
-                bool flag1 = true;
-                while (flag1 && Cnt < DATA_Pump_str.Length)
+                bool Reading = true;
+                while (Reading && Cnt < DATA_Pump_str.Length)
                 {
                     if (string.Compare(DATA_Pump_str[Cnt].ToString(), "|") == 0)
                     {
-                        flag1 = false;
+                        Reading = false;
                     }
                     else
                     {
@@ -361,19 +361,19 @@ namespace CalteTix
         public void CRC_CCITT_TABLE()
         {
             ushort B0;
-            ushort B1 = 0x1021;
-            int Temp = 0x8000;
+            ushort Polynomial = 0x1021;
+            int Top_Bit = 0x8000;
             for (int I = 0; I <= 255; I++)
             {
                 B0 = Convert.ToUInt16(I << 8);
                 for (int J = 1; J <= 8; J++)
                 {
-                    if ((B0 & Temp) >= Temp)
+                    if ((B0 & Top_Bit) >= Top_Bit)
                     {
                         // The shift is done in int, so the result must be masked to 16 bits.
                         // Without the mask, Convert.ToUInt16 would throw OverflowException
                         // whenever the top bit is shifted out.
-                        B0 = Convert.ToUInt16((B0 << 1 & 0xFFFF) ^ B1);
+                        B0 = Convert.ToUInt16((B0 << 1 & 0xFFFF) ^ Polynomial);
                     }
                     else
                     {
@@ -401,10 +401,10 @@ namespace CalteTix
             {
                 // The index is the character's byte xored with the high byte of the running CRC,
                 // so it is always in the range 0..255.
-                int i1 = Convert.ToByte(MENSAJE[i]) ^ CRC_calculate >> 8;
+                int Index = Convert.ToByte(MENSAJE[i]) ^ CRC_calculate >> 8;
                 // The mask keeps only the low byte moved into the high position and drops the bits
                 // shifted above 16.
-                CRC_calculate = Convert.ToUInt16(CRCTABLE[i1] ^ (CRC_calculate << 8 & 0xFFFF));
+                CRC_calculate = Convert.ToUInt16(CRCTABLE[Index] ^ (CRC_calculate << 8 & 0xFFFF));
             }
 
             CRC_calculate = (ushort)(CRC_calculate ^ XOR);

@@ -517,7 +517,7 @@ namespace DATEX_SAD
         }
 
 
-        public unsafe Byte[] Header_to_Byte(datex_hdr Number_1)
+        public unsafe Byte[] Header_to_Byte(datex_hdr Header)
         {
  
             // The header goes out as a fixed 40 bytes: 16 bytes of scalar fields lowest byte
@@ -535,17 +535,17 @@ namespace DATEX_SAD
                                       // Low byte first. The remainder by 256 goes to the even
                                       // index and the quotient to the next one. A value of 49
                                       // gives 0x31 0x00.
-                                      System.Math.DivRem(Number_1.r_len, 256, out ddl);
+                                      System.Math.DivRem(Header.r_len, 256, out ddl);
                                       FinalVar[0] = System.Convert.ToByte(ddl.ToString(), 10);
-                                      ddl = Number_1.r_len / 256;
+                                      ddl = Header.r_len / 256;
                                       FinalVar[1] = System.Convert.ToByte(ddl.ToString(), 10);
 
-                                      FinalVar[2] = System.Convert.ToByte(Number_1.r_nbr);
-                                      FinalVar[3] = System.Convert.ToByte(Number_1.dri_level);
+                                      FinalVar[2] = System.Convert.ToByte(Header.r_nbr);
+                                      FinalVar[3] = System.Convert.ToByte(Header.dri_level);
 
-                                      System.Math.DivRem(Number_1.plug_id, 256, out ddl);
+                                      System.Math.DivRem(Header.plug_id, 256, out ddl);
                                       FinalVar[4] = System.Convert.ToByte(ddl.ToString(), 10);
-                                      ddl = Number_1.plug_id / 256;
+                                      ddl = Header.plug_id / 256;
                                       FinalVar[5] = System.Convert.ToByte(ddl.ToString(), 10);
                                  
 
@@ -553,9 +553,9 @@ namespace DATEX_SAD
                                       // 2^24 gives the top byte, and the chained remainders peel
                                       // off the lower three. 0x01020304 ends up as 04 03 02 01 in
                                       // bytes 6 to 9.
-                                      digitoExp = Number_1.r_time / 16777216;
+                                      digitoExp = Header.r_time / 16777216;
                                       /// Con esto queda el dato liberadoaras
-                                      System.Math.DivRem(Number_1.r_time, 16777216, out digitoExp2);
+                                      System.Math.DivRem(Header.r_time, 16777216, out digitoExp2);
                                       System.Math.DivRem(digitoExp2, 65536, out digitoExp3);
                                       System.Math.DivRem(digitoExp3, 256, out ddl);
                                       FinalVar[6] = System.Convert.ToByte(ddl.ToString(), 10);
@@ -565,16 +565,16 @@ namespace DATEX_SAD
                                       FinalVar[8] = System.Convert.ToByte(ddl.ToString(), 10);
                                       FinalVar[9] = System.Convert.ToByte(digitoExp.ToString(), 10);
 
-                                      FinalVar[10] = System.Convert.ToByte(Number_1.reserved_1);
-                                      FinalVar[11] = System.Convert.ToByte(Number_1.reserved_2);
-                                      System.Math.DivRem(Number_1.reserved_3, 256, out ddl);
+                                      FinalVar[10] = System.Convert.ToByte(Header.reserved_1);
+                                      FinalVar[11] = System.Convert.ToByte(Header.reserved_2);
+                                      System.Math.DivRem(Header.reserved_3, 256, out ddl);
                                       FinalVar[12] = System.Convert.ToByte(ddl.ToString(), 10);
-                                      ddl = Number_1.reserved_3 / 256;
+                                      ddl = Header.reserved_3 / 256;
                                       FinalVar[13] = System.Convert.ToByte(ddl.ToString(), 10);
 
-                                      System.Math.DivRem(Number_1.r_maintype, 256, out ddl);
+                                      System.Math.DivRem(Header.r_maintype, 256, out ddl);
                                       FinalVar[14] = System.Convert.ToByte(ddl.ToString(), 10);
-                                      ddl = Number_1.r_maintype / 256;
+                                      ddl = Header.r_maintype / 256;
                                       FinalVar[15] = System.Convert.ToByte(ddl.ToString(), 10);
 
 
@@ -590,11 +590,11 @@ namespace DATEX_SAD
                                       for (int d = 0; d <= 7; d++)
                                       {
 
-                                          System.Math.DivRem(Number_1.sr_offset[d], 256, out ddl);
+                                          System.Math.DivRem(Header.sr_offset[d], 256, out ddl);
                                           FinalVar[16 + d * 3] = System.Convert.ToByte(ddl.ToString(), 10);
-                                          ddl = Number_1.sr_offset[d] / 256;
+                                          ddl = Header.sr_offset[d] / 256;
                                           FinalVar[17 + d * 3] = System.Convert.ToByte(ddl.ToString(), 10);
-                                          FinalVar[18 + d * 3] = Number_1.sr_type[d];
+                                          FinalVar[18 + d * 3] = Header.sr_type[d];
                                          
 
                                       }
@@ -605,7 +605,7 @@ namespace DATEX_SAD
 
         }//TERMINA 
 
-        public Byte[] Subrecord_to_Byte(dri_phdb_req Number_1)
+        public Byte[] Subrecord_to_Byte(dri_phdb_req Request)
         {
             // The request goes out as 9 bytes: record type, 2 bytes of tx value, 4 bytes of class
             // bitfield and 2 reserved bytes, with multi-byte fields lowest byte first. Only the
@@ -620,15 +620,15 @@ namespace DATEX_SAD
 
 
 
-                         FinalVar[0] = Number_1.phdb_rcrd_type;
+                         FinalVar[0] = Request.phdb_rcrd_type;
                          FinalVar[1] = 0xFF;
                          FinalVar[2] = 0xFF;
 
                          // This is the same byte split as r_time in Header_to_Byte. A bitfield of
                          // 4 gives 04 00 00 00 in bytes 3 to 6.
-                         digitoExp = Number_1.phdb_class_bf / 16777216;
+                         digitoExp = Request.phdb_class_bf / 16777216;
                          /// Con esto queda el dato liberadoaras
-                         System.Math.DivRem(Number_1.phdb_class_bf, 16777216, out digitoExp2);
+                         System.Math.DivRem(Request.phdb_class_bf, 16777216, out digitoExp2);
                          System.Math.DivRem(digitoExp2, 65536, out digitoExp3);
                          System.Math.DivRem(digitoExp3, 256 , out ddl);
                          FinalVar[3] = System.Convert.ToByte(ddl.ToString(), 10);
@@ -638,9 +638,9 @@ namespace DATEX_SAD
                          FinalVar[5] = System.Convert.ToByte(ddl.ToString(), 10);
                          FinalVar[6] = System.Convert.ToByte(digitoExp.ToString(), 10); 
 
-                         System.Math.DivRem(Number_1.reserved, 256, out ddl);
+                         System.Math.DivRem(Request.reserved, 256, out ddl);
                          FinalVar[7] = System.Convert.ToByte(ddl.ToString(), 10);
-                         ddl = Number_1.reserved / 256;
+                         ddl = Request.reserved / 256;
                          FinalVar[8] = System.Convert.ToByte(ddl.ToString(), 10);
 
 
